@@ -1,0 +1,43 @@
+namespace VelviRo.Services;
+
+/// <summary>
+/// Tedarikçi kodu bicimi. Aracının üç yerinde de aynı kurallar geçerli:
+/// bayiye kullanıcı adıyla gönderilen, birleştirmenin olanlardan bulduğu, protokol bağlantısından gelen.
+/// Bu üçü ayrı ayrı denetlenseydi biri birinden ayrılabilirdi: bayiye geçerli diye giden koda
+/// olanlardan gelen reddedilirdi, ya da tersi. Proje kuralı: tek doğruluk kaynağı.
+/// </summary>
+public static class KodBicimi
+{
+    /// <summary>
+    /// Exactly eight ASCII digits; null, shorter, longer or non-ASCII digits all fail.
+    /// </summary>
+    public static bool GecerliMi(string? kod) =>
+        kod is { Length: 8 } && kod.All(char.IsAsciiDigit);
+
+    /// <summary>Konuşma kutusuna yazılan değer için: rakam dışındaki her şeyi siler, 8 hanede keser.</summary>
+    public static string Temizle(string? metin) =>
+        new((metin ?? "").Where(char.IsAsciiDigit).Take(8).ToArray());
+
+    /// <summary>
+    /// <c>solnomex://baglan?kod=…</c> bağlantısından kodu çıkarır.
+    /// </summary>
+    public static string? ProtokoldenKod(string? arguman)
+    {
+        if (!Uri.TryCreate(arguman, UriKind.Absolute, out var adres)
+            || adres.Scheme != "solnomex" || !adres.Host.Equals("baglan", StringComparison.OrdinalIgnoreCase))
+        {
+            return null;
+        }
+        // Query values are compared raw, not URL-decoded, so an encoded digit fails GecerliMi.
+        foreach (var parca in adres.Query.TrimStart('?').Split('&'))
+        {
+            var ciftler = parca.Split('=', 2);
+            // The first valid "kod" wins; an invalid earlier "kod" is skipped, not fatal.
+            if (ciftler.Length == 2 && ciftler[0] == "kod" && GecerliMi(ciftler[1]))
+            {
+                return ciftler[1];
+            }
+        }
+        return null;
+    }
+}
