@@ -23,7 +23,8 @@ public static class KodBicimi
     /// </summary>
     public static string? ProtokoldenKod(string? arguman)
     {
-        if (!Uri.TryCreate(arguman, UriKind.Absolute, out var adres)
+        // Canonicalization is off so the query stays as written: Uri would otherwise decode "%38" to "8".
+        if (!Uri.TryCreate(arguman, new UriCreationOptions { DangerousDisablePathAndQueryCanonicalization = true }, out var adres)
             || adres.Scheme != "solnomex" || !adres.Host.Equals("baglan", StringComparison.OrdinalIgnoreCase))
         {
             return null;
