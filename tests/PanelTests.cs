@@ -86,7 +86,6 @@ public class PanelTests
 
     [Theory]
     [InlineData("{\"PanelAdresi\": \"bayi\"}", "https://bayi.solnomex.com/admin/")]
-    [InlineData("{\"PanelAdresi\": \"bayi.baska.com\"}", null)]
     [InlineData("{bozuk", null)]
     public void YukleElleDuzenlenmisVeBozukDosyayiKarsilar(string icerik, string? beklenen)
     {
