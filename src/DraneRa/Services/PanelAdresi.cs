@@ -24,39 +24,39 @@ public static partial class PanelAdresi
     [GeneratedRegex("^[a-z0-9](?:[a-z0-9-]{0,61}[a-z0-9])?$")]
     private static partial Regex Etiket();
 
-    // Panele girilen yer bir takma ad, bir ev adresi ya da takma adı ve yolu ile tam bir dayanakta olabilir;
-    // hepsi evin kendi panel adresine çevrilir. Çözemezse null döner.
+    // Girilen adres bir takma ad, bir konak adı ya da takma adı taşıyan tam bir URL olabilir;
+    // hepsi mağazanın kendi panel adresine çevrilir. Çözemezse null döner.
     public static string? Coz(string? giris)
     {
-        var gozden = (giris ?? "").Trim().ToLowerInvariant();
-        if (gozden.Length == 0)
+        var adres = (giris ?? "").Trim().ToLowerInvariant();
+        if (adres.Length == 0)
         {
             return null;
         }
-        if (Etiket().IsMatch(gozden))
+        if (Etiket().IsMatch(adres))
         {
             // www is the main site's own host, not a shop, so it is refused as an alias.
-            return gozden == "www" ? null : $"https://{gozden}.{Kok}/admin/";
+            return adres == "www" ? null : $"https://{adres}.{Kok}/admin/";
         }
-        if (!gozden.Contains("://", StringComparison.Ordinal))
+        if (!adres.Contains("://", StringComparison.Ordinal))
         {
-            gozden = "https://" + gozden;
+            adres = "https://" + adres;
         }
-        if (!Uri.TryCreate(gozden, UriKind.Absolute, out Uri? deger) || deger.Scheme is not ("https" or "http")
-            || deger.UserInfo.Length > 0 || !deger.IsDefaultPort
-            || !deger.Host.EndsWith("." + Kok, StringComparison.Ordinal))
+        if (!Uri.TryCreate(adres, UriKind.Absolute, out Uri? uri) || uri.Scheme is not ("https" or "http")
+            || uri.UserInfo.Length > 0 || !uri.IsDefaultPort
+            || !uri.Host.EndsWith("." + Kok, StringComparison.Ordinal))
         {
             return null;
         }
         // Strips ".solnomex.com"; if more than one label is left, the Etiket check below rejects
         // it.
-        var ev = deger.Host[..^(Kok.Length + 1)];
-        return ev != "www" && Etiket().IsMatch(ev) ? $"https://{ev}.{Kok}/admin/" : null;
+        var takmaAd = uri.Host[..^(Kok.Length + 1)];
+        return takmaAd != "www" && Etiket().IsMatch(takmaAd) ? $"https://{takmaAd}.{Kok}/admin/" : null;
     }
 
     public static string Host(string panelAdresi) => new Uri(panelAdresi).Host;
 
-    // Adresin gerçekten yönetici paneli olduğunu sunucudan sorar; "Bağlantı yok" ile "Böyle bir ev yok"u ayırt eder.
+    // Adresin gerçekten yönetici paneli olduğunu sunucudan sorar; "Bağlantı yok" ile "Böyle bir mağaza yok"u ayırt eder.
     public static async Task<AdresDurum> DogrulaAsync(string panelAdresi, HttpClient? istemci = null)
     {
         var http = istemci ?? Varsayilan;
@@ -74,7 +74,7 @@ public static partial class PanelAdresi
             return govde.Contains("common/login", StringComparison.Ordinal)
                 || govde.Contains("solnomex", StringComparison.OrdinalIgnoreCase)
                     ? AdresDurum.Tamam
-                    // 200 ama girişi değil: evin kendi sitesi, HTML'siz bir çıkış ya da bir alan-adı bekleme sayfası.
+                    // 200 ama girişi değil: mağazanın kendi sitesi, HTML'siz bir çıkış ya da bir alan-adı bekleme sayfası.
                     : AdresDurum.Bulunamadi;
         }
         catch (Exception istisna) when (istisna is HttpRequestException or TaskCanceledException)
