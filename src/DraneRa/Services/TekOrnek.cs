@@ -26,14 +26,14 @@ public sealed class TekOrnek : IDisposable
     {
         try
         {
-            using var ses = new NamedPipeClientStream(".", Ad, PipeDirection.Out);
+            using var boru = new NamedPipeClientStream(".", Ad, PipeDirection.Out);
             // Waits up to two seconds for the first instance's listener.
-            ses.Connect(2000);
-            ses.WriteByte(1);
+            boru.Connect(2000);
+            boru.WriteByte(1);
         }
         catch (Exception istisna) when (istisna is TimeoutException or IOException)
         {
-            // Karşı cephe kapanırken hâlâ kilidi tutuyorsa işaret kaybolur; ikinci bir pencere açılmaz, yeterli.
+            // Karşı taraf kapanırken hâlâ kilidi tutuyorsa işaret kaybolur; ikinci bir pencere açılmaz, yeterli.
         }
     }
 
