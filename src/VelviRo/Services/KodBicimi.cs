@@ -32,11 +32,11 @@ public static class KodBicimi
         // Query values are compared raw, not URL-decoded, so an encoded digit fails GecerliMi.
         foreach (var parca in adres.Query.TrimStart('?').Split('&'))
         {
-            var ciftler = parca.Split('=', 2);
+            var cift = parca.Split('=', 2);
             // The first valid "kod" wins; an invalid earlier "kod" is skipped, not fatal.
-            if (ciftler.Length == 2 && ciftler[0] == "kod" && GecerliMi(ciftler[1]))
+            if (cift.Length == 2 && cift[0] == "kod" && GecerliMi(cift[1]))
             {
-                return ciftler[1];
+                return cift[1];
             }
         }
         return null;
