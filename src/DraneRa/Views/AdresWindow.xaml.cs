@@ -42,7 +42,7 @@ public partial class AdresWindow : Window
         Hata.Visibility = Visibility.Collapsed;
     }
 
-    private void TusBasildi(object sender, System.Windows.Input.KeyEventArgs e)
+    private void TusBasildi(object sender, KeyEventArgs e)
     {
         // Enter follows the button's enabled state, so it can't start a second check while one is
         // running.

@@ -32,7 +32,7 @@ public partial class AnaWindow : Window
         Loaded += async (_, _) => await BaslatAsync();
     }
 
-    // Öteki ikinci denemelerin bıraktığı başvuru: ilk çalışan pencereyi öne alırız.
+    // İkinci bir açılışın işaretiyle ilk çalışan pencere öne alınır.
     public void OneGetir()
     {
         if (WindowState == WindowState.Minimized)
@@ -51,7 +51,7 @@ public partial class AnaWindow : Window
             var ortam = await CoreWebView2Environment.CreateAsync(null, PanelDeposu.ProfilDizini);
             await Web.EnsureCoreWebView2Async(ortam);
         }
-        catch (Exception istisna) when (istisna is Microsoft.Web.WebView2.Core.WebView2RuntimeNotFoundException
+        catch (Exception istisna) when (istisna is WebView2RuntimeNotFoundException
                                             or InvalidOperationException
                                             or IOException
                                             or System.Runtime.InteropServices.COMException)
@@ -190,7 +190,7 @@ public partial class AnaWindow : Window
         {
             Process.Start(new ProcessStartInfo(adres) { UseShellExecute = true });
         }
-        catch (Exception istisna) when (istisna is System.ComponentModel.Win32Exception
+        catch (Exception istisna) when (istisna is Win32Exception
                                             or InvalidOperationException)
         {
             Gunluk.Yaz("panel: dış bağlantı açılamadı " + istisna.Message);
