@@ -51,7 +51,7 @@ public class PanelTests
     [InlineData("bayi")]
     [InlineData("BAYI.solnomex.com")]
     [InlineData("http://bayi.solnomex.com/admin/urunler?x=1")]
-    public void CozTakmaAdEvVeTamAdresiPanelAdresineCevirir(string giris)
+    public void CozTakmaAdKonakVeTamAdresiPanelAdresineCevirir(string giris)
     {
         Assert.Equal("https://bayi.solnomex.com/admin/", PanelAdresi.Coz(giris));
     }
